@@ -1,4 +1,3 @@
-using DG.Tweening;
 using SimpleJson;
 using System.Collections.Generic;
 using System.IO;

@@ -6,6 +6,7 @@ using CommonWorkFlow;
 using CommonWorkFlow.UIBase;
 using UnityEngine;
 using UnityEngine.UI;
+using Vector3 = UnityEngine.Vector3;
 
     public class UIGift: BaseView
     {

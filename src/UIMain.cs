@@ -1,7 +1,6 @@
 using Assets.Scripts.Config;
 using CommonWorkFlow;
 using CommonWorkFlow.UIBase;
-using Game;
 using LogicSchedule;
 using System;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Unity;
 namespace CommonWorkFlow.UIBase
 {
     public class PanelManager : MonoBehaviour
