@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts a scene through the host with the game's shared statics as a fresh run has them.</summary>
+static class Scene
+{
+    public static void Start(string name)
+    {
+        GameDataUtils.CurrentLanguage = "EN";
+        GameDataUtils.currentBallMesh = 0;
+        GameDataUtils.currentBattleMesh = 0;
+        GameDataUtils.CurrentMoney = 0;
+        SDKSupervisorDemo._ins = new SDKSupervisorDemo();
+        SetColor.json.Clear();
+        Engine.LoadScene(name);
+        Host.Run("show");
+    }
+
+    /// <summary>Runs the host commands and returns what the engine logged meanwhile.</summary>
+    public static string Run(params string[] commands)
+    {
+        var log = new StringWriter();
+        var before = Console.Error;
+        Console.SetError(log);
+        try
+        {
+            foreach (var command in commands)
+                Host.Run(command);
+        }
+        finally
+        {
+            Console.SetError(before);
+        }
+        return log.ToString();
+    }
+
+    public static Transform Find(string path) => GameObject.Find(path.Split('/')[0]).transform.Find(path.Substring(path.IndexOf('/') + 1));
+}
