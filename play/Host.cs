@@ -15,6 +15,7 @@ public static class Host
     public static void Main(string[] args)
     {
         Engine.LoadScene(args.Length > 0 ? args[0] : "Main");
+        Engine.Step();
         string line;
         while ((line = Console.ReadLine()) != null)
         {

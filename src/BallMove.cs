@@ -55,6 +55,9 @@ public class BallMove : MonoBehaviour
     public void ResetState()
     {
         state = MoveState.nothing;
+        // The board is rebuilt after this, so a ball reset while lifted takes its colour off again
+        // on its next lift.
+        isCanRemoveColor = true;
     }
 
     void Update()
