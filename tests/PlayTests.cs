@@ -6,21 +6,14 @@ using Xunit;
 
 public class PlayTests
 {
-    static readonly string[] Tutorial = Taps((1, 2), (1, 2), (1, 2), (0, 2), (1, 0));
+    static readonly string[] Tutorial = Scene.Tutorial;
     static readonly string[] LevelTwo = Taps((0, 2), (0, 2), (1, 0), (2, 1), (2, 0));
     static readonly string[] LevelThree = Taps((0, 3), (0, 4), (1, 0), (1, 4), (2, 1), (2, 4), (2, 0), (2, 4), (3, 1));
 
-    static string[] Taps(params (int from, int to)[] moves) => moves.SelectMany(m => new[] { "tap " + m.from, "tap " + m.to }).ToArray();
+    static string[] Taps(params (int from, int to)[] moves) => Scene.Taps(moves);
     static int Balls(string tube) => GameObject.Find(tube).transform.Find("ball").childCount;
     static string Text(string path) => Scene.Find(path).GetComponent<Text>().text;
     static bool Shown(string name) => GameObject.Find(name) != null;
-
-    static void PastTutorial()
-    {
-        Scene.Start("Main");
-        Scene.Run(Tutorial);
-        Scene.Run("click nextLevel");
-    }
 
     [Fact]
     public void TutorialGuidesFiveMovesThenItsGiftScreenEndsIt()
@@ -45,7 +38,7 @@ public class PlayTests
     [Fact]
     public void TapsLiftDropAndSendBackFromAFullTube()
     {
-        PastTutorial();
+        Scene.PastTutorial();
         Scene.Run("tap 0");
         Assert.Equal(3, Balls("0"));
         Assert.Equal(5.71f, Engine.Roots.Single(r => r.GetComponent<BallMove>() != null).transform.position.y, 2);
@@ -60,7 +53,7 @@ public class PlayTests
     [Fact]
     public void DraggingFromATubeToAnotherDropsTheBallThere()
     {
-        PastTutorial();
+        Scene.PastTutorial();
         Scene.Run("drag 0 3");
         Assert.Equal(new[] { 3, 4, 0, 1 }, new[] { "0", "1", "2", "3" }.Select(Balls));
     }
@@ -68,7 +61,7 @@ public class PlayTests
     [Fact]
     public void CompletingALevelVibratesAndShowsItsCoinsAndChestProgress()
     {
-        PastTutorial();
+        Scene.PastTutorial();
         var before = GameDataUtils.CurrentMoney;
         string log = Scene.Run(LevelTwo);
         // Two a move, three for the first full tube, five for the finish.
@@ -84,7 +77,7 @@ public class PlayTests
     [Fact]
     public void EveryThirdCompletionWithoutAChestOffersTenTimesTheCoins()
     {
-        PastTutorial();
+        Scene.PastTutorial();
         Scene.Run(LevelTwo);
         Assert.False(Shown("ADSX10"));
         Scene.Run("click nextLevel");
@@ -121,7 +114,7 @@ public class PlayTests
     [Fact]
     public void AFullChestIsDeclinedByTheFirstNextLevelPress()
     {
-        PastTutorial();
+        Scene.PastTutorial();
         GameDataUtils.giftSchedule = 90;
         Scene.Run(LevelTwo);
         Assert.True(Shown("ADSGetGift"));
@@ -141,7 +134,7 @@ public class PlayTests
     [Fact]
     public void TheChestUnlocksARandomTubeSkinAndShowsIt()
     {
-        PastTutorial();
+        Scene.PastTutorial();
         GameDataUtils.giftSchedule = 90;
         Scene.Run(LevelTwo);
         Assert.Contains("Ad shown: type 2", Scene.Run("click ADSGetGift"));
@@ -160,7 +153,7 @@ public class PlayTests
     [Fact]
     public void ResetRebuildsTheLevelAsItStartedAndRecoloursTheWater()
     {
-        PastTutorial();
+        Scene.PastTutorial();
         Scene.Run("tap 0", "tap 2", "tap 0");
         Assert.DoesNotContain("Ad shown", Scene.Run("click reset"));
         Assert.Equal(new[] { 4, 4, 0, 0 }, new[] { "0", "1", "2", "3" }.Select(Balls));
@@ -175,7 +168,7 @@ public class PlayTests
     [Fact]
     public void SkipMovesOnThroughTheVideoAdAndResetThenGoesThroughTheInterstitial()
     {
-        PastTutorial();
+        Scene.PastTutorial();
         Assert.Contains("Ad shown: type 2", Scene.Run("click skip"));
         Assert.Equal("3", Text("UIMain/top/levelTitle/level"));
         Assert.Equal(new[] { 4, 4, 4, 0, 0 }, new[] { "0", "1", "2", "3", "4" }.Select(Balls));
@@ -188,7 +181,7 @@ public class PlayTests
     [Fact]
     public void LanguageSwitchesTheTitleAndTheGiftScreenFollows()
     {
-        PastTutorial();
+        Scene.PastTutorial();
         Scene.Run("click language");
         Assert.Equal("关卡", Text("UIMain/top/levelTitle"));
         Scene.Run(LevelTwo);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,18 @@ static class Scene
         SetColor.json.Clear();
         Engine.LoadScene(name);
         Host.Run("show");
+    }
+
+    public static readonly string[] Tutorial = Taps((1, 2), (1, 2), (1, 2), (0, 2), (1, 0));
+
+    public static string[] Taps(params (int from, int to)[] moves) => moves.SelectMany(m => new[] { "tap " + m.from, "tap " + m.to }).ToArray();
+
+    /// <summary>Starts Main and plays the tutorial through to level 2.</summary>
+    public static void PastTutorial()
+    {
+        Start("Main");
+        Run(Tutorial);
+        Run("click nextLevel");
     }
 
     /// <summary>Runs the host commands and returns what the engine logged meanwhile.</summary>
