@@ -108,7 +108,8 @@ public class SetColor : MonoBehaviour {
         // Green marks the finished container and red the one now being filled.
         allBattle[battleIndex].color = Color.green;
         battleIndex++;
-        allBattle[battleIndex].color = Color.red;
+        // Past the last container there is none to mark red.
+        SetBattleColoe(true);
         // Clearing the slot counter and setting isNextBattle lets ResetCurrentBattle step back to
         // the previous container if nothing was placed yet.
         battleTextIndex = 0;

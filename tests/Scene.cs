@@ -17,6 +17,9 @@ static class Scene
         GameDataUtils.CurrentMoney = 0;
         SDKSupervisorDemo._ins = new SDKSupervisorDemo();
         SetColor.json.Clear();
+        SetColor.battleIndex = 0;
+        SetColor.battleTextIndex = 0;
+        SetColor.isNextBattle = false;
         Engine.LoadScene(name);
         Host.Run("show");
     }
