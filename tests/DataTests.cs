@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Numerics;
+using LogicSchedule;
 using UnityEngine;
 using Xunit;
 
@@ -81,5 +82,23 @@ public class DataTests
     public void TheSignatureCheckRefusesWithNoAndroidDevice()
     {
         Assert.False(EndGame.ComPare());
+    }
+
+    [Fact]
+    public void ScheduledCallsRunOnceAfterTheirDelayAndAKeyReplacesItsPendingCall()
+    {
+        var scheduler = new LogicScheduler();
+        var calls = new List<string>();
+        scheduler.Schedule(() => calls.Add("a"), 1f, "key");
+        scheduler.Schedule(() => calls.Add("b"), 1f, "key");
+        scheduler.Schedule(() => calls.Add("c"), 0.5f, "");
+        scheduler.Schedule(() => calls.Add("d"), 0.5f, "");
+        scheduler.Schedule(() => calls.Add("e"), 0.5f, "gone");
+        scheduler.UnSchedule("gone");
+        scheduler.Update(0.4f);
+        Assert.Empty(calls);
+        scheduler.Update(0.7f);
+        scheduler.Update(5f);
+        Assert.Equal(new[] { "b", "c", "d" }, calls);
     }
 }

@@ -98,8 +98,8 @@ public class EditorTests : IDisposable
     [Fact]
     public void TheWrittenLevelFileIsReadBackByTheGame()
     {
-        // The counter starts after the ten shipped levels.
-        Assert.Equal("10", Canvas.Find("level").GetComponent<Text>().text);
+        // The counter starts after the hundred shipped levels.
+        Assert.Equal("100", Canvas.Find("level").GetComponent<Text>().text);
         Create(3, 2);
         Scene.Run("click 0", "click 0", "click 0", "click 0", "click 1", "click 1", "click 1", "click 1", "click nextButton");
         Assert.Contains("write success", Scene.Run("click creatJsonButton"));

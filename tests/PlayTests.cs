@@ -189,4 +189,20 @@ public class PlayTests
         Scene.Run("click nextLevel", "click language");
         Assert.Equal("Level", Text("UIMain/top/levelTitle"));
     }
+
+    [Fact]
+    public void EachLevelLaysItsTubesOutInOneTwoOrThreeRowsByCount()
+    {
+        Scene.PastTutorial();
+        for (int level = 1; level < 10; level++)
+        {
+            var tubes = GameController._instance._CreatBattle.GetBattle().Where(t => t.gameObject.activeSelf).ToList();
+            Assert.Equal(GameDataUtils.GetBattleCount(level), tubes.Count);
+            int rows = tubes.Select(t => t.transform.position.z).Distinct().Count();
+            Assert.Equal(tubes.Count <= 5 ? 1 : tubes.Count <= 10 ? 2 : 3, rows);
+            Assert.Equal(tubes.Count, tubes.Select(t => t.transform.position).Distinct().Count());
+            Assert.All(tubes, t => Assert.InRange(Camera.main.WorldToScreenPoint(t.transform.position).x, 0, 1080));
+            Scene.Run("click skip");
+        }
+    }
 }
