@@ -25,7 +25,7 @@ public static class Host
             {
                 Run(line);
             }
-            catch (ArgumentException e)
+            catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException)
             {
                 Console.WriteLine(e.Message);
             }

@@ -148,7 +148,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform;
-        public float distance;
     }
 
     /// <summary>Looks straight down; 100 screen pixels are one world unit around its own x and z.</summary>
@@ -194,7 +193,7 @@ namespace UnityEngine
                     && Slab(ray.origin.z, ray.direction.z, center.z, Math.Abs(half.z), ref near, ref far))
                 {
                     best = near;
-                    hit = new RaycastHit { transform = box.transform, distance = near };
+                    hit = new RaycastHit { transform = box.transform };
                 }
             }
             return hit.transform != null;

@@ -11,10 +11,20 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
 
+        /// <summary>Calls every listener; an exception is logged and the next listener still runs.</summary>
         public void Invoke()
         {
             foreach (var call in listeners.ToArray())
-                call();
+            {
+                try
+                {
+                    call();
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
         }
     }
 }
