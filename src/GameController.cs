@@ -44,7 +44,6 @@ public class GameController : MonoBehaviour
         GameDataUtils.currentLevel = 0;
         GameDataUtils.isGuide = true;
         mLogicScheduler = new LogicScheduler();
-        currentPlayState = PlayState.main;
         _ballMove = GetComponent<BallMoveControlle>();
         _CreatBattle = GameObject.Find("board").GetComponent<CreatBattle>();
         m_Pm = PanelManager.instance;

@@ -57,17 +57,19 @@ public class EditorTests : IDisposable
     [Fact]
     public void NextTubeMovesOnEvenFromTheLastAndResetClearsTheTubeOrStepsBack()
     {
-        Create(2, 2);
+        Create(3, 2);
         Scene.Run("click 1", "click nextBattle", "click 0", "click 0");
         Assert.Equal(new[] { "1", "-1", "-1", "-1" }, Slots(0));
         Assert.Equal(new[] { "0", "0", "-1", "-1" }, Slots(1));
         Scene.Run("click resetButton");
         Assert.Equal(new[] { "-1", "-1", "-1", "-1" }, SetColor.battleDic[1]);
-        Scene.Run("click 0");
-        Assert.Equal(new[] { "0", "-1", "-1", "-1" }, Slots(1));
+        // The reset gave ball 0 its two uses back.
+        Scene.Run("click 0", "click 0", "click 0", "click 0", "click 1");
+        Assert.Equal(new[] { "0", "0", "0", "0" }, Slots(1));
+        Assert.Equal(new[] { "1", "-1", "-1", "-1" }, Slots(2));
         Assert.DoesNotContain("Exception", Scene.Run("click nextBattle"));
-        Assert.Equal(2, SetColor.battleIndex);
-        Assert.Equal(Color.green, Tubes()[1].color);
+        Assert.Equal(3, SetColor.battleIndex);
+        Assert.Equal(Color.green, Tubes()[2].color);
 
         Scene.Run("click resetLevel");
         Create(2, 2);
