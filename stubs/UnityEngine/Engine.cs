@@ -78,7 +78,7 @@ namespace UnityEngine
 
         internal static void AddRoot(GameObject root)
         {
-            foreach (var t in root.GetComponentsInChildren<Transform>())
+            foreach (var t in AllBelow(root.transform))
                 t.gameObject.inScene = true;
             roots.Add(root);
         }
@@ -171,7 +171,7 @@ namespace UnityEngine
             if (go.transform.parent != null)
                 go.transform.parent.children.Remove(go.transform);
             roots.Remove(go);
-            foreach (var t in go.transform.children.Prepend(go.transform).SelectMany(AllBelow).ToList())
+            foreach (var t in AllBelow(go.transform).ToList())
             {
                 t.gameObject.destroyed = true;
                 t.gameObject.inScene = false;
