@@ -40,8 +40,9 @@ public static class Host
         switch (words[0])
         {
             case "tap":
-                Press(ScreenPoint(words[1]), true);
-                Press(ScreenPoint(words[1]), false);
+                var point = ScreenPoint(words[1]);
+                Press(point, true);
+                Press(point, false);
                 break;
             case "drag":
                 Vector3 from = ScreenPoint(words[1]), to = ScreenPoint(words[2]);

@@ -6,11 +6,9 @@ using Xunit;
 
 public class PlayTests
 {
-    static readonly string[] Tutorial = Scene.Tutorial;
-    static readonly string[] LevelTwo = Taps((0, 2), (0, 2), (1, 0), (2, 1), (2, 0));
-    static readonly string[] LevelThree = Taps((0, 3), (0, 4), (1, 0), (1, 4), (2, 1), (2, 4), (2, 0), (2, 4), (3, 1));
+    static readonly string[] LevelTwo = Scene.Taps((0, 2), (0, 2), (1, 0), (2, 1), (2, 0));
+    static readonly string[] LevelThree = Scene.Taps((0, 3), (0, 4), (1, 0), (1, 4), (2, 1), (2, 4), (2, 0), (2, 4), (3, 1));
 
-    static string[] Taps(params (int from, int to)[] moves) => Scene.Taps(moves);
     static int Balls(string tube) => GameObject.Find(tube).transform.Find("ball").childCount;
     static string Text(string path) => Scene.Find(path).GetComponent<Text>().text;
     static bool Shown(string name) => GameObject.Find(name) != null;
@@ -23,7 +21,7 @@ public class PlayTests
         Assert.DoesNotContain(new[] { "reset", "skip", "changeMesh", "language" }, Shown);
         Scene.Run("tap 0");
         Assert.Equal(4, Balls("0"));
-        Scene.Run(Tutorial);
+        Scene.Run(Scene.Tutorial);
         Assert.True(Shown("UIGift"));
         Assert.False(Shown("UIMain"));
         Scene.Run("click nextLevel");
@@ -95,7 +93,7 @@ public class PlayTests
     public void NextLevelShowsAnInterstitialOnlyWhenItsConditionsHold()
     {
         Scene.Start("Main");
-        Scene.Run(Tutorial);
+        Scene.Run(Scene.Tutorial);
         Assert.DoesNotContain("Ad shown", Scene.Run("click nextLevel"));
         Scene.Run(LevelTwo);
         Assert.Contains("Ad shown: type 1", Scene.Run("click nextLevel"));
