@@ -41,13 +41,13 @@ public class BallMoveControlle :MonoBehaviour {
     }
     public void RemoveBallList(string name)
     {
-        // Does not step back after RemoveAt, so of two adjacent balls sharing the name the second
-        // is skipped.
+        // Steps back after RemoveAt, so a ball that shifts into the removed place is checked too.
         for(int i =0;i<allBall.Count;i++)
         {
             if(allBall[i].gameObject.name == name)
             {
                 allBall.RemoveAt(i);
+                i--;
             }
         }
     }

@@ -35,6 +35,7 @@ public class SetColor : MonoBehaviour {
     public static int battleIndex = 0;
     public static int battleTextIndex = 0;
     public static bool isNextBattle = false;
+    private JsonArray jsonData;
     void Awake()
     {
         fullPath = Application.dataPath + "/Resources/Configs/";
@@ -51,10 +52,10 @@ public class SetColor : MonoBehaviour {
         creatJson = transform.Find("creatJsonButton").GetComponent<Button>();
         nextBattle = transform.Find("nextBattle").GetComponent<Button>();
         levelText = transform.Find("level").GetComponent<Text>();
-        JsonArray jsonData = DBManager.DeserializeObjectJsonArray("Configs/jsonText");
-        // The saved array holds one entry per finished level, so its count becomes the level
-        // number shown; an empty file starts at level 1.
-        level = jsonData.Count;
+        jsonData = DBManager.DeserializeObjectJsonArray("Configs/jsonText");
+        // The saved array holds one entry per finished level, so the new level is numbered one past
+        // its count; an empty file starts at level 1.
+        level = jsonData.Count + 1;
         if (jsonData.Count == 0)
         {
             level = 1;
@@ -80,6 +81,7 @@ public class SetColor : MonoBehaviour {
     {
         battleIndex = 0;
         battleTextIndex = 0;
+        isNextBattle = false;
         battleDic = new Dictionary<int, string[]>();
         battleTextDic = new Dictionary<int, Text[]>();
         for (int i = 0; i < allBattle.Count; i++)
@@ -118,6 +120,7 @@ public class SetColor : MonoBehaviour {
     private void CreatJson()
     {
         JsonArray jsons = new JsonArray();
+        jsons.AddRange(jsonData);
         foreach (var item in json)
         {
             JsonArray psons = new JsonArray();
@@ -134,18 +137,18 @@ public class SetColor : MonoBehaviour {
             }
             jsons.Add(psons);
         }
-        // Overwrites the whole file with every level held in memory, so levels added before this
-        // session's load are only kept if they were added to json again.
+        // Writes the levels loaded at start followed by every level made in this session.
         File.WriteAllText(fullPath + "jsonText.json", jsons.ToString());
         Debug.Log("write success");
     }
     private void ResetCurrentBattle()
     {
         // Right after NextBattle with no slot filled, the reset applies to the previous container
-        // instead of the empty new one.
+        // instead of the empty new one; past the last container there is none to whiten.
         if (isNextBattle&& battleTextIndex == 0)
         {
-            allBattle[battleIndex].color = Color.white;
+            if (battleIndex < allBattle.Count)
+                allBattle[battleIndex].color = Color.white;
             battleIndex--;
             allBattle[battleIndex].color = Color.red;
             isNextBattle = false;
@@ -181,6 +184,7 @@ public class SetColor : MonoBehaviour {
         json.Add(level, battleDic);
         battleIndex = 0;
         battleTextIndex = 0;
+        isNextBattle = false;
         level++;
         // A fresh dictionary is made rather than cleared because the old one is now stored in json
         // under this level.
@@ -234,6 +238,13 @@ public class SetColor : MonoBehaviour {
     }
     private void BattleCreat()
     {
+        // The containers' keys start at 0, so they are made once per level until it is reset or
+        // finished.
+        if (battleDic.Count > 0)
+        {
+            Debug.LogError("当前关卡已创建容器，请先重置关卡");
+            return;
+        }
         if (battleInputCount.text == "" || battleInputCount.text == "0")
         {
             Debug.LogError("请输入个数且个数不为0");
@@ -263,8 +274,7 @@ public class SetColor : MonoBehaviour {
             battleTextDic.Add(i, new Text[] { c.transform.Find("Text0").GetComponent<Text>(), c.transform.Find("Text1").GetComponent<Text>(), c.transform.Find("Text2").GetComponent<Text>(), c.transform.Find("Text3").GetComponent<Text>() });
             allBattle.Add(c);
         }
-        // The first container is selected for filling; keys start at 0 again, so pressing this
-        // twice without a reset throws on the duplicate key.
+        // The first container is selected for filling.
         allBattle[0].color = Color.red;
     }
     public static void SetBattleColoe(bool isRed)

@@ -28,7 +28,7 @@ public class WaterWave : MonoBehaviour
             nowVertex[i] = baseVertex[i];
             if (isMultiply)
             {
-                nowVertex[i].y += Mathf.Sin(Time.time * speed + baseVertex[i].x + baseVertex[i].z) * scale;
+                nowVertex[i].y += Mathf.Sin(Time.time * speed + baseVertex[i].x) * Mathf.Sin(Time.time * speed + baseVertex[i].z) * scale;
             }
             else
             {

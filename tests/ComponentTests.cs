@@ -116,6 +116,6 @@ public class ComponentTests
         Assert.Equal(1 + Mathf.Sin(t + 0.5f) * 0.5f + Mathf.Sin(t + 2) * 0.5f, filter.mesh.vertices[0].y, 4);
         wave.isMultiply = true;
         Engine.Step();
-        Assert.Equal(1 + Mathf.Sin(Time.time + 2.5f) * 0.5f, filter.mesh.vertices[0].y, 4);
+        Assert.Equal(1 + Mathf.Sin(Time.time + 0.5f) * Mathf.Sin(Time.time + 2) * 0.5f, filter.mesh.vertices[0].y, 4);
     }
 }

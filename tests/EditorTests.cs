@@ -38,6 +38,8 @@ public class EditorTests : IDisposable
             Assert.Equal("", Canvas.Find("colorInputField").GetComponent<InputField>().text);
         }
         Assert.Equal(2, Canvas.GetComponentsInChildren<ColorBallItem>().Length);
+        Assert.Contains("Error", Scene.Run("type battleInputField 2", "click battleButton"));
+        Assert.Equal(3, Tubes().Length);
     }
 
     [Fact]
@@ -70,9 +72,13 @@ public class EditorTests : IDisposable
         Assert.DoesNotContain("Exception", Scene.Run("click nextBattle"));
         Assert.Equal(3, SetColor.battleIndex);
         Assert.Equal(Color.green, Tubes()[2].color);
+        Assert.DoesNotContain("Exception", Scene.Run("click resetButton"));
+        Assert.Equal(new[] { "-1", "-1", "-1", "-1" }, Slots(2));
+        Assert.Equal(Color.red, Tubes()[2].color);
 
-        Scene.Run("click resetLevel");
+        Scene.Run("click nextBattle", "click resetLevel");
         Create(2, 2);
+        Assert.DoesNotContain("Exception", Scene.Run("click resetButton"));
         Scene.Run("click 1", "click nextBattle", "click resetButton");
         Assert.Equal(0, SetColor.battleIndex);
         Assert.Equal(new[] { "-1", "-1", "-1", "-1" }, Slots(0));
@@ -100,13 +106,14 @@ public class EditorTests : IDisposable
     [Fact]
     public void TheWrittenLevelFileIsReadBackByTheGame()
     {
-        // The counter starts after the hundred shipped levels.
-        Assert.Equal("100", Canvas.Find("level").GetComponent<Text>().text);
+        // The new level is numbered after the hundred shipped levels, which the file keeps.
+        Assert.Equal("101", Canvas.Find("level").GetComponent<Text>().text);
         Create(3, 2);
         Scene.Run("click 0", "click 0", "click 0", "click 0", "click 1", "click 1", "click 1", "click 1", "click nextButton");
         Assert.Contains("write success", Scene.Run("click creatJsonButton"));
         Assets.Scripts.Config.ConfigLoader.Load();
-        Assert.Equal(new[] { "0", "0", "0", "0", "1", "1", "1", "1", "-1", "-1", "-1", "-1" }, GameDataUtils.battleList.Single());
-        Assert.Equal(2, GameDataUtils.levelFinishBattleCount.Single().Count);
+        Assert.Equal(101, GameDataUtils.battleList.Count);
+        Assert.Equal(new[] { "0", "0", "0", "0", "1", "1", "1", "1", "-1", "-1", "-1", "-1" }, GameDataUtils.battleList.Last());
+        Assert.Equal(2, GameDataUtils.levelFinishBattleCount.Last().Count);
     }
 }
