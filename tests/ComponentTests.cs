@@ -25,6 +25,7 @@ public class ComponentTests
         Assert.Equal("open", animator.state);
         helper.AnimationPlayBack();
         Assert.Equal(mAnimationStatue.PlayBack, helper.PlayingMode());
+        Assert.Equal(mAnimationStatue.PlayBack, helper.animaStatue);
         helper.AnimationPlay("close");
         animator.Update(0.5f);
         helper.AnimsToBeginStart();

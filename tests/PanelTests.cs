@@ -36,6 +36,9 @@ public class PanelTests
         Assert.True(Shown(a));
         Assert.False(Shown(b));
         Assert.Same(b, Open("B"));
+        var inner = panels.OpenPanel<BaseView>("I", Path, OpenPanelType.Open_Mul, true, a.transform);
+        Assert.Same(a.transform, inner.transform.parent);
+        Assert.Same(inner, panels.OpenPanel<BaseView>("I", Path, OpenPanelType.Open_Mul, true, a.transform));
 
         var pooled = Object.Instantiate(Resources.Load<GameObject>(Path)).AddComponent<BaseView>();
         WindowSwitch.instance.UIPerfabPool = new Dictionary<string, BaseView> { { "P", pooled } };
@@ -79,6 +82,7 @@ public class PanelTests
     [Fact]
     public void CloseWithAnimationWaitsForOnAnimEndBeforeClosingAgain()
     {
+        panels.CloseCurrentPanelWithAnim();
         var a = Open("A");
         var b = panels.OpenPanel<AnimatedView>("B", Path);
         var c = panels.OpenPanel<AnimatedView>("C", Path);
@@ -89,13 +93,25 @@ public class PanelTests
         panels.CloseCurrentPanelWithAnim();
         Assert.False(Shown(b));
         Assert.True(Shown(a));
+        b.OnAnimEnd();
+
+        // A panel without a view and a destroyed one have no callback to wait for.
+        new GameObject("X", true).transform.SetParent(panels.UITransform, false);
+        panels.OpenPanel<AnimatedView>("X", Path);
+        panels.CloseCurrentPanelWithAnim();
+        panels.OpenPanel<AnimatedView>("D", Path, isdestory: true);
+        panels.CloseCurrentPanelWithAnim();
+        var e = panels.OpenPanel<AnimatedView>("E", Path);
+        panels.CloseCurrentPanelWithAnim();
+        Assert.False(Shown(e));
+        Assert.True(Shown(a));
     }
 
     [Fact]
     public void PreOpenedPanelsStayHiddenAndListedNamesKeepTheirPlace()
     {
         var a = Open("A");
-        WindowSwitch.instance.PerOpenWindow<BaseView>("P", Path, OpenPanelType.Open_Mul, panels.UITransform);
+        WindowSwitch.instance.PerOpenWindow<BaseView>("P", Path);
         var p = panels.UITransform.Find("P").GetComponent<BaseView>();
         Assert.False(Shown(p));
         Assert.True(Shown(a));

@@ -16,7 +16,7 @@ namespace CommonWorkFlow
         {
             get
             {
-                return Statue;
+                return PlayingMode();
             }
         }
 

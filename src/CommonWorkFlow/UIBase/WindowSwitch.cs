@@ -150,11 +150,12 @@ namespace CommonWorkFlow.UIBase
             }
             else
             {
-                // A panel from the pool or from Resources goes under
-                // PanelManager.instance.UITransform, even when a different parent was passed in.
+                // A panel from the pool or from Resources goes under the given parent, where the
+                // next Find reuses it.
                 GameObject temp = GetUIFormPerfabPool(name, path)?.gameObject;
                 if (temp != null)
                 {
+                    temp.transform.SetParent(parent, false);
                     temp.name = name;
                     if (seekNeedAutoHierarchy(name)) { 
                     temp.transform.SetAsLastSibling();
@@ -289,9 +290,12 @@ namespace CommonWorkFlow.UIBase
         /// <param name="isDestory"></param>
         public void PerOpenWindow<T>(string name, string path, OpenPanelType openType = OpenPanelType.Open_Mul, Transform parent = null, bool isDestory = false) where T : BaseView
         {
+            if (parent == null)
+            {
+                parent = PanelManager.instance.UITransform;
+            }
             T _t = null;
 
-            // parent has no default here, so a null parent throws.
             Transform uiPanelTrans = parent.Find(name);
 
             if (uiPanelTrans != null)
@@ -381,9 +385,9 @@ namespace CommonWorkFlow.UIBase
         /// </summary>
         public void CloseWindowAnim()
         {
-            // The flag is cleared only by the OnAnimEnd callback. If the view never fires it,
-            // later calls to this method do nothing.
-            if (isOpenPanelOnce == false)
+            // The flag is cleared by the OnAnimEnd callback, or at once when there is no view to
+            // call it or the panel is destroyed; with no current panel nothing is closed.
+            if (isOpenPanelOnce == false && curPanel != null)
             {
                 isOpenPanelOnce = true;
                 CloseCurrentWindow(true);
@@ -396,12 +400,19 @@ namespace CommonWorkFlow.UIBase
             {
                 if (isAnim)
                 {
-                    // Only assigned when the panel has a view. A panel without one gets a
-                    // NullReferenceException here.
-                    curPanel.t.OnAnimEnd = () =>
+                    // A panel without a view is switched off at once, and a destroyed panel's
+                    // animation never ends, so neither has a callback to wait for.
+                    if (curPanel.t == null || curPanel.isDestory)
                     {
-                        isOpenPanelOnce = false; //关闭界面成功后开启，防止出现动画执行异常
-                    };
+                        isOpenPanelOnce = false;
+                    }
+                    else
+                    {
+                        curPanel.t.OnAnimEnd = () =>
+                        {
+                            isOpenPanelOnce = false; //关闭界面成功后开启，防止出现动画执行异常
+                        };
+                    }
                 }
                 //关闭当前界面
                 ShowPanel(curPanel.t, false, curPanel.obj);
