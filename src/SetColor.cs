@@ -56,10 +56,6 @@ public class SetColor : MonoBehaviour {
         // The saved array holds one entry per finished level, so the new level is numbered one past
         // its count; an empty file starts at level 1.
         level = jsonData.Count + 1;
-        if (jsonData.Count == 0)
-        {
-            level = 1;
-        }
         levelText.text = level.ToString();    
         resetLevel = transform.Find("resetLevel").GetComponent<Button>();     
         // Seven hex colours; balls beyond the seventh reuse them cyclically, e.g. ball 9 gets

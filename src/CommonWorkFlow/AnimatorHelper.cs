@@ -10,7 +10,6 @@ namespace CommonWorkFlow
         /// 设置需要播放的animator的动画名称
         /// </summary>
         public string manimationName;
-        private mAnimationStatue Statue;
 
         public mAnimationStatue animaStatue
         {
