@@ -108,10 +108,9 @@ public class BallMoveControlle :MonoBehaviour {
     /// </summary>
     private void FinishAni()
     {
-        int index = 0;
         // Picks a random remaining container and removes it, so each container jumps once, 0.05 s
         // apart.
-        index = UnityEngine.Random.Range(0, tempAllBattle.Count);        
+        int index = UnityEngine.Random.Range(0, tempAllBattle.Count);        
         tempAllBattle[index].setBigJumpPos();
         if(tempAllBattle[index].gameObject.activeInHierarchy)
         {

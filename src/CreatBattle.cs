@@ -97,9 +97,7 @@ public class CreatBattle : MonoBehaviour
         // e.g. 7 gives 4 above and 3 below.
         if (batCount <= 5)
         {
-            int middleNum = 0;
-
-            middleNum = batCount / 2;
+            int middleNum = batCount / 2;
             BattleArrange(batCount % 2 == 0, middleNum, batCount, true);
         }
         else if (batCount <= 10)

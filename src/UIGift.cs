@@ -66,7 +66,7 @@ using Vector3 = UnityEngine.Vector3;
             
             // Restores chest state from saved progress, so a screen created while the schedule is
             // already at 100 opens in chest mode.
-            isGiftState = GameDataUtils.giftSchedule < 100 ? false : true;
+            isGiftState = GameDataUtils.giftSchedule >= 100;
             gift.fillAmount = GameDataUtils.giftSchedule / 100f;
             // Each completed level adds 16 to the chest schedule, so seven levels (112) are needed
             // to reach 100.
