@@ -81,18 +81,18 @@ namespace CommonWorkFlow.UIBase
         {
             if (_UIPerfabPool.ContainsKey(UIName))
             {
-                var ItemSelectPanel = (Component)_UIPerfabPool[UIName];
+                var pooledPanel = _UIPerfabPool[UIName];
                 _UIPerfabPool.Remove(UIName);
                 // Pooled panels are reparented without the worldPositionStays flag, while loaded
                 // ones pass false, so their layout can end up different.
-                ItemSelectPanel.transform.SetParent(PanelManager.instance.UITransform);
-                return ItemSelectPanel.transform;
+                pooledPanel.transform.SetParent(PanelManager.instance.UITransform);
+                return pooledPanel.transform;
             }
 
-            UnityEngine.Object ItemSelectPanel1 = Resources.Load(path);
+            UnityEngine.Object prefab = Resources.Load(path);
             GameObject UIPrefabTmp = null;
 
-            if (ItemSelectPanel1 != null)
+            if (prefab != null)
             {
                 UIPrefabTmp = Instantiate(Resources.Load(path)) as GameObject;
                 UIPrefabTmp.transform.SetParent(PanelManager.instance.UITransform, false);
