@@ -119,19 +119,19 @@ public class SetColor : MonoBehaviour {
         jsons.AddRange(jsonData);
         foreach (var item in json)
         {
-            JsonArray psons = new JsonArray();
-            foreach (var pem in item.Value)
+            JsonArray levelSlots = new JsonArray();
+            foreach (var battle in item.Value)
             {
                 // Each slot becomes its own object keyed "text0".."text3", so a level is written
                 // as a flat array of single-key objects in container order.
-                for (int i = 0; i < pem.Value.Length; i++)
+                for (int i = 0; i < battle.Value.Length; i++)
                 {
-                    JsonObject son = new JsonObject();
-                    son.Add("text" + i, pem.Value[i]);
-                    psons.Add(son);
+                    JsonObject slot = new JsonObject();
+                    slot.Add("text" + i, battle.Value[i]);
+                    levelSlots.Add(slot);
                 }
             }
-            jsons.Add(psons);
+            jsons.Add(levelSlots);
         }
         // Writes the levels loaded at start followed by every level made in this session.
         File.WriteAllText(fullPath + "jsonText.json", jsons.ToString());
@@ -228,7 +228,7 @@ public class SetColor : MonoBehaviour {
             c.transform.SetParent(transform, false);
             // Balls are laid out in a row, each shifted by its own width plus a 10-unit gap.
             c.transform.position = new Vector3(c.transform.position.x + (c.GetComponent<RectTransform>().sizeDelta.x + 10) * i, c.transform.position.y, c.transform.position.z);
-            c.Init(color[i % 7]);
+            c.Init(color[i % color.Length]);
             allColorBall.Add(c);
         }
     }
