@@ -66,14 +66,14 @@ public class CreatBattle : MonoBehaviour
             for (int j = allBattle.Count; j < batCount; j++)
             {
                 allBattle.Add(Instantiate(res));           
-                var temp = allBattle[j].GetComponentsInChildren<MeshFilter>();
-                var temp1 = allBattle[j].GetComponentsInChildren<MeshRenderer>();
+                var meshFilters = allBattle[j].GetComponentsInChildren<MeshFilter>();
+                var meshRenderers = allBattle[j].GetComponentsInChildren<MeshRenderer>();
                 // Mesh filters and renderers are added in matching pairs, two per tube, which
                 // SetBattleMesh relies on by stepping through them two at a time.
-                for (int k = 0; k < temp.Length; k++)
+                for (int k = 0; k < meshFilters.Length; k++)
                 {
-                    allBattleMesh.Add(temp[k]);
-                    allbattleMeshRen.Add(temp1[k]);
+                    allBattleMesh.Add(meshFilters[k]);
+                    allbattleMeshRen.Add(meshRenderers[k]);
                 }
                 allBattle[j].name = j.ToString();
             }
