@@ -195,7 +195,7 @@ public class UIMain : BaseView
                 water.material.SetColor("_Color", HexColor.HexToColor(GameDataUtils.allWaterColor[randomNum] + "FF"));
                 GameController._instance._ballMove.AllReset();
                 GameController._instance._CreatBattle.BattleCraet();
-            };
+            }
         });
         changeMesh.onClick.AddListener(() =>
         {
