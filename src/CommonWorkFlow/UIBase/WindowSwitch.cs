@@ -94,7 +94,7 @@ namespace CommonWorkFlow.UIBase
 
             if (prefab != null)
             {
-                UIPrefabTmp = Instantiate(Resources.Load(path)) as GameObject;
+                UIPrefabTmp = Instantiate(prefab) as GameObject;
                 UIPrefabTmp.transform.SetParent(PanelManager.instance.UITransform, false);
             }
             else
